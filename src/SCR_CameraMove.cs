@@ -1,0 +1,192 @@
+using UnityEngine;
+using System;
+using System.Collections;
+
+/// <summary>
+/// Shows one of five chapter windows and slides the camera rig between chapter anchor points;
+/// Instance is set at the end of Awake.
+/// </summary>
+public class SCR_CameraMove : MonoBehaviour
+{
+
+    public GameObject[] _arrWnd;
+    public GameObject[] _arrWndIndex;
+
+    public static SCR_CameraMove Instance { get; private set; }
+
+    private int m_uAppearAnimation = -1;
+    private float m_fLastApperTime = -99f;
+
+    public Transform[] _arrTrans;
+    private Animator[] m_arrAnimation;
+    private int m_uDisAppearAnimation;
+    private float m_fApperTime;
+
+    private void Awake()
+    {
+        // A saved top chapter of 5 is shown as chapter 4 stage 4, and chapter 4 stage 5 as stage
+        // 4, so the window index stays within the five windows.
+        String strNum = GameEngine.SaveData.CSSaveData.readData("最高章节");
+        String strNum2 = GameEngine.SaveData.CSSaveData.readData("最高关卡");
+        if (strNum == "5")
+        {
+            strNum = "4";
+            strNum2 = "4";
+        }
+        if (strNum == "4" && strNum2 == "5")
+        {
+            strNum2 = "4";
+        }
+
+
+        // With no save data the start is chapter 0 and stage 1.
+        int uMaxChapter = 0;
+        if (strNum != String.Empty)
+        {
+            uMaxChapter = int.Parse(strNum);
+        }
+        int uMaxStage = 1;
+        if (strNum2 != String.Empty)
+        {
+            uMaxStage = int.Parse(strNum2);
+        }
+
+        m_arrAnimation = new Animator[5];
+
+        // Assumes _arrWnd and m_arrAnimation hold at least five entries; only the current chapter
+        // window starts active.
+        for (int i = 0; i < 5; i++)
+        {
+            _arrWnd[i].SetActive(uMaxChapter == i);
+            m_arrAnimation[i] = _arrWnd[i].GetComponent<Animator>();
+        }
+        ChangeShowWnd(uMaxChapter, true, true);
+
+        Instance = this;
+    }
+
+    /// <summary>
+    /// bStart skips the disappear animation, because at startup no window was shown before.
+    /// </summary>
+    private void ChangeShowWnd(int cur, bool bNext, bool bStart = false)
+    {
+        for (int i = 0; i < 5; i++)
+        {
+            _arrWndIndex[i].SetActive(cur == i);
+        }
+        // If the last appear animation is still running, that window is hidden at once so two
+        // windows never overlap mid-animation.
+        if (Time.time - m_fLastApperTime < m_fApperTime)
+        {
+            _arrWnd[m_uAppearAnimation].SetActive(false);
+        }
+        _arrWnd[cur].SetActive(true);
+        m_uAppearAnimation = cur;
+
+        // Moving next hides the window before cur, moving back hides the one after it; for example
+        // cur 2 going next plays the disappear on window 1.
+        int uDis = bNext ? cur - 1 : cur + 1;
+
+        if (uDis <= 4 && uDis >= 0 && !bStart)
+        {
+            String strDisAnimation = bNext ? "N_DisAppear_tor" : "L_DisAppear_tor";
+
+            m_uDisAppearAnimation = uDis;
+            m_arrAnimation[m_uDisAppearAnimation].Play(strDisAnimation);
+        }
+
+        if (bNext)
+        {
+            m_arrAnimation[cur].Play("N_Appear_tor");
+        }
+        else
+        {
+            m_arrAnimation[cur].Play("L_Appear_tor");
+        }
+
+        m_fLastApperTime = Time.time;
+        // Records the length of the state now playing, which the next call uses to tell whether
+        // this appear is still in progress.
+        m_fApperTime = m_arrAnimation[cur].GetCurrentAnimatorStateInfo(0).length;
+
+    }
+
+    /// <summary>
+    /// uChp is the chapter being left; nothing happens when the target is already shown or lies
+    /// outside 0..4.
+    /// </summary>
+    public void ChangeShowChp(int uChp, bool bNext)
+    {
+        int uNp = uChp - 1;
+        int uNe = uChp + 1;
+        int uValid = bNext ? uNe : uNp;
+        if (uValid == m_uAppearAnimation)
+        {
+            return;
+        }
+
+        if (uChp != m_uAppearAnimation)
+        {
+            _arrWnd[m_uAppearAnimation].SetActive(false);
+        }
+
+        if (uValid > 4 || uValid < 0)
+        {
+            return;
+        }
+
+        ChangeShowWnd(uValid, bNext);
+    }
+
+    private int m_uChp;
+    private bool m_bNext;
+    /// <summary>
+    /// Calling again within one second restarts the one-second delay, so only the last request
+    /// moves the camera.
+    /// </summary>
+    public void StartMove(int uChp, bool bNext)
+    {
+        m_uChp = uChp;
+        m_bNext = bNext;
+        if (IsInvoking("StartMoveInvoke"))
+        {
+            CancelInvoke("StartMoveInvoke");
+        }
+        Invoke("StartMoveInvoke", 1);
+    }
+
+    /// <summary>
+    /// The window switch runs before the tween, so the target window appears while the camera
+    /// travels.
+    /// </summary>
+    void StartMoveInvoke()
+    {
+        int uUp = m_uChp - 1;
+        int uDown = m_uChp + 1;
+
+        int uValid = m_bNext ? uDown : uUp;
+
+        if (uValid > 4 || uValid < 0)
+        {
+            return;
+        }
+
+        ChangeShowWnd(uValid, m_bNext);
+
+        // The path runs from the current chapter anchor to the target anchor at a linear speed of
+        // 200 units per second.
+        Transform[] arrpath = new Transform[2];
+        arrpath[0] = _arrTrans[m_uChp];
+        arrpath[1] = _arrTrans[uValid];
+        Hashtable hash = new Hashtable();
+        hash.Add("path", arrpath);
+        hash.Add("easeType", iTween.EaseType.linear);
+        hash.Add("speed", 200f);
+        hash.Add("movetopath", true);
+        hash.Add("orienttopath", false);
+
+
+        iTween.MoveTo(Camera.main.transform.parent.gameObject, hash);
+
+    }
+}
