@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using GameEngine.ObjEx;
 
 /// <summary>
 /// Demo: pressing W rebuilds one turn of a descending helix of cube copies.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using GameEngine.ObjEx;
 
 /// <summary>
 /// Demo: builds a quartic Bezier curve from five control transforms, using de Casteljau with

@@ -44,6 +44,8 @@ namespace GameLogic
     {
         public static SCR_NetWork Instance { get; private set; }
 
+        public static string Url_Server = "http://api.game.example";
+
         void Awake()
         {
             DontDestroyOnLoad(gameObject);
@@ -57,7 +59,7 @@ namespace GameLogic
             WWWForm wForm = new WWWForm();
             wForm.AddField("device_id", SystemInfo.deviceUniqueIdentifier);
 
-            StartCoroutine(SendPost_GetUserInfo("http://api.game.example/users/get_user", wForm));
+            StartCoroutine(SendPost_GetUserInfo(Url_Server + "/users/get_user", wForm));
         }
 
         /// <summary>
@@ -68,7 +70,7 @@ namespace GameLogic
             WWWForm wForm = new WWWForm();
             wForm.AddField("player_count", "10");
 
-            StartCoroutine(SendPost_GetRankInfo("http://api.game.example/users/toplist", wForm));
+            StartCoroutine(SendPost_GetRankInfo(Url_Server + "/users/toplist", wForm));
         }
 
         /// <summary>
@@ -91,7 +93,7 @@ namespace GameLogic
             wForm.AddField("device_id", SystemInfo.deviceUniqueIdentifier);
             wForm.AddField("user_name", sName);
             wForm.AddField("top_score", uScore + "");
-            StartCoroutine(SendPost_UpdateUserInfo("http://api.game.example/users/update_user", wForm));
+            StartCoroutine(SendPost_UpdateUserInfo(Url_Server + "/users/update_user", wForm));
         }
 
         /// <summary>

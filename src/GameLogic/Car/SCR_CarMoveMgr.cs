@@ -421,6 +421,20 @@ namespace GameLogic.Car
                 Invoke("InvokeContinue", 1);
             }
         }
+        /// <summary>
+        /// Pausing during a run stops the vehicle and the song and waits for Ok or Cancel.
+        /// </summary>
+        void OnApplicationPause(bool bPause)
+        {
+            if (bPause && m_bCarMove)
+            {
+                m_bCarMove = false;
+                m_Audio.Pause();
+                _wndPause.startAppear(false);
+                SCR_InputMgr.ms_instance.ShowPause();
+                SCR_InputMgr.StartCheckInput(this);
+            }
+        }
         void InvokeContinue()
         {
             m_bCarMove = true;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using GameEngine;
-using GameEngine.Utility;
 using GameLogic.GameMain;
 using GameLogic.Config;
 using GameLogic.Pool;

@@ -1,0 +1,4 @@
+namespace GameEngine.Tick
+{
+    public delegate void TickDelegate();
+}
