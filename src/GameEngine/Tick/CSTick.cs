@@ -244,10 +244,11 @@ namespace GameEngine.Tick
                     tickImp.loan = 0;
                 }
 
-                // Example: at slot 10, a 200-slot wait lands in slot 18 of ring current+3. That
-                // slot skips the list until its ring comes round.
-                tickImp.slotPos = (uSlotify + m_uCurPos) % SLOT_SIZE;
-                tickImp.ring = ((uSlotify + m_uCurPos) / SLOT_SIZE) + m_uCurRing;
+                // m_uCurPos is the next slot to run, so a wait of uSlotify slots ends in slot
+                // m_uCurPos + uSlotify - 1. Example: with slot 10 next, a 200-slot wait lands in
+                // slot 17 of ring current+3. That slot skips the list until its ring comes round.
+                tickImp.slotPos = (uSlotify - 1 + m_uCurPos) % SLOT_SIZE;
+                tickImp.ring = ((uSlotify - 1 + m_uCurPos) / SLOT_SIZE) + m_uCurRing;
             }
             else
             {
