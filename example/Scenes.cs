@@ -225,7 +225,7 @@ public static class Scenes
         btn._text_En_Name_UnLock = Label("Name", btn._goUnLock.transform, string.Empty);
         btn._textScore = Label("Score", btn._goUnLock.transform, string.Empty);
         btn._Level = Picture("Level", btn._goUnLock.transform, "Level_0");
-        btn._goWarn = Obj("Warn", btn.transform, new Vector3(0, 1, 0));
+        btn._goWarn = Hidden(Obj("Warn", btn.transform, new Vector3(0, 1, 0)));
         Label("EN_Label_Level", btn._goWarn.transform, string.Empty);
     }
 
