@@ -58,7 +58,7 @@ public class CoreTests : EngineTest
         CSSymbolCfg pSymbol = CSSymbolCfg.GetData(12)[4];
         Assert.Equal((8f, 5, "1005", 1f, -1), (pSymbol.Time, pSymbol.Type, pSymbol.EffectId, pSymbol.LeaveTime, pSymbol.TurnFlag));
         Assert.Equal(2, CSSymbolCfg.GetData(12)[3].TurnFlag);
-        Assert.Equal(5, CSSymbolCfg.GetData(11).Count);
+        Assert.Equal(6, CSSymbolCfg.GetData(11).Count);
         Assert.Null(CSSymbolCfg.GetData(99));
 
         // The Resources-text parser gives the same data rows as the loose-file reader
