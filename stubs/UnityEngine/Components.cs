@@ -4,10 +4,10 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public static class Screen
+    internal static class Screen
     {
-        public static int width => 1920;
-        public static int height => 1080;
+        internal static int width => 1920;
+        internal static int height => 1080;
     }
 
     public class Camera : Behaviour
@@ -70,8 +70,6 @@ namespace UnityEngine
         // Playing from Play until the clip's length has played; paused time does not count.
         public bool isPlaying => m_playing && !m_paused;
 
-        public float time { get => m_time; set => m_time = value; }
-
         public void Play()
         {
             m_time = 0f;
@@ -82,7 +80,7 @@ namespace UnityEngine
         public void Pause() => m_paused = true;
         public void UnPause() => m_paused = false;
 
-        public void Stop()
+        internal void Stop()
         {
             m_playing = false;
             m_paused = false;
@@ -162,8 +160,6 @@ namespace UnityEngine
             return true;
         }
 
-        public bool IsPlaying(string animation) => m_playing != null && m_playing == animation;
-        public bool isPlaying => m_playing != null;
 
         internal override void EngineTick(float dt)
         {
@@ -186,10 +182,8 @@ namespace UnityEngine
     {
         internal string m_name;
         internal float m_length;
-        internal float m_normalizedTime;
         public bool IsName(string name) => m_name != null && m_name == name;
         public float length => m_length;
-        public float normalizedTime => m_normalizedTime;
     }
 
     public class ScriptableObject : Object
@@ -276,7 +270,6 @@ namespace UnityEngine
             {
                 info.m_name = m_stateNames[m_state];
                 info.m_length = m_stateLengths[m_state];
-                info.m_normalizedTime = info.m_length > 0f ? m_time / info.m_length : 1f;
             }
             return info;
         }
@@ -334,13 +327,12 @@ namespace UnityEngine
             return false;
         }
 
-        public void Play()
+        internal void Play()
         {
             m_alive = true;
             m_time = 0f;
         }
 
-        public void Stop() => m_alive = false;
         internal override void EngineEnable() => Play();
 
         internal override void EngineTick(float dt)

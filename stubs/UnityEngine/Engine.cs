@@ -353,22 +353,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void EnabledChanged(Behaviour b)
-        {
-            if (b.m_isAsset || !b.m_awoken || b.m_destroyed)
-            {
-                return;
-            }
-            if (b.m_enabled)
-            {
-                SendEnable(b);
-            }
-            else
-            {
-                SendDisable(b);
-            }
-        }
-
         internal static void DestroyGameObject(GameObject go)
         {
             if (go.m_destroyed || go.m_dying)
@@ -792,18 +776,14 @@ namespace UnityEngine
     {
         internal bool m_done;
         internal string m_scene;
-        public virtual bool isDone => m_done;
-        public float progress => isDone ? 1f : 0f;
+        internal virtual bool isDone => m_done;
     }
 
     public static class Time
     {
         public static float time => (float)EngineHost.Now;
         public static float deltaTime => EngineHost.s_inFixed ? fixedDeltaTime : 1f / 60f;
-        public static float unscaledDeltaTime => deltaTime;
         public static float fixedDeltaTime => 0.02f;
         public static int frameCount => EngineHost.s_frame;
-
-        public static float timeScale { get; set; } = 1f;
     }
 }

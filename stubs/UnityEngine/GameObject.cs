@@ -14,10 +14,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -29,7 +25,7 @@ namespace UnityEngine
         public Transform transform => m_transform;
         public bool activeSelf => m_activeSelf;
 
-        public bool activeInHierarchy
+        internal bool activeInHierarchy
         {
             get
             {
@@ -69,7 +65,7 @@ namespace UnityEngine
             return (T)AddComponent(typeof(T));
         }
 
-        public Component AddComponent(Type componentType)
+        internal Component AddComponent(Type componentType)
         {
             Component c = AttachNew(componentType);
             if (!m_isAsset && !EngineHost.Building && activeInHierarchy)
@@ -81,7 +77,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 
-        public Component GetComponent(Type type)
+        internal Component GetComponent(Type type)
         {
             foreach (Component c in m_components)
             {
@@ -126,7 +122,7 @@ namespace UnityEngine
             }
         }
 
-        public T GetComponentInParent<T>()
+        internal T GetComponentInParent<T>()
         {
             for (Transform t = m_transform; t != null; t = t.m_parent)
             {
@@ -182,7 +178,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => m_gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => m_gameObject.GetComponent(type);
         public T GetComponentInChildren<T>(bool includeInactive = false) => m_gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_gameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => m_gameObject.GetComponentInParent<T>();
@@ -191,20 +186,6 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         internal bool m_enabled = true;
-
-        public bool enabled
-        {
-            get { return m_enabled; }
-            set
-            {
-                if (m_enabled == value)
-                {
-                    return;
-                }
-                m_enabled = value;
-                EngineHost.EnabledChanged(this);
-            }
-        }
 
         internal override bool IsOn => m_enabled;
     }
@@ -229,17 +210,8 @@ namespace UnityEngine
             return StartCoroutine((IEnumerator)m.Invoke(this, null));
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-            {
-                routine.m_done = true;
-            }
-        }
-
         public void Invoke(string methodName, float time) => EngineHost.AddInvoke(this, methodName, time, -1);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => EngineHost.AddInvoke(this, methodName, time, repeatRate);
-        public void CancelInvoke() => EngineHost.CancelInvokes(this, null);
         public void CancelInvoke(string methodName) => EngineHost.CancelInvokes(this, methodName);
         public bool IsInvoking(string methodName) => EngineHost.IsInvoking(this, methodName);
     }

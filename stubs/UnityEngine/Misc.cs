@@ -28,8 +28,11 @@ namespace UnityEngine
         Return = 13,
         Escape = 27,
         Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        Alpha0 = 48,
+        A = 97,
+        J = 106,
+        K = 107,
+        W = 119,
         RightShift = 303,
         LeftShift = 304,
         LeftControl = 306,
@@ -48,7 +51,6 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; private set; }
 
         public static bool GetKey(KeyCode key) => s_held.Contains(key) || s_pressed.Contains(key);
-        public static bool GetKey(string name) => GetKey(KeyFromName(name));
         public static bool GetKeyDown(KeyCode key) => s_down.Contains(key);
         public static bool GetKeyDown(string name) => GetKeyDown(KeyFromName(name));
         public static bool GetMouseButton(int button) => s_mouseHeld[button];
@@ -119,7 +121,6 @@ namespace UnityEngine
         }
 
         public static void SetAxis(string axisName, float value) => s_axes[axisName] = value;
-        public static void SetMousePosition(Vector3 position) => mousePosition = position;
 
         internal static void EndFrame()
         {
@@ -140,24 +141,16 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        WindowsPlayer = 2,
         WindowsEditor = 7,
-        Android = 11,
-        LinuxPlayer = 13
+        Android = 11
     }
 
     public enum SystemLanguage
     {
         Chinese = 6,
         English = 10,
-        French = 14,
-        German = 15,
-        Japanese = 22,
-        Korean = 23,
         ChineseSimplified = 40,
-        ChineseTraditional = 41,
-        Unknown = 42
+        ChineseTraditional = 41
     }
 
     public static class Application
@@ -267,7 +260,7 @@ namespace UnityEngine
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static string GetString(string key) => GetString(key, "");
 
-        public static string GetString(string key, string defaultValue)
+        private static string GetString(string key, string defaultValue)
         {
             string v;
             return Values.TryGetValue(key, out v) ? v : defaultValue;
@@ -279,13 +272,7 @@ namespace UnityEngine
             Save();
         }
 
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
-        }
-
-        public static void Save()
+        private static void Save()
         {
             Dictionary<string, string> values = Values;
             Directory.CreateDirectory(Application.persistentDataPath);

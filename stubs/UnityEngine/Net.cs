@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         internal readonly List<KeyValuePair<string, string>> m_fields = new List<KeyValuePair<string, string>>();
         public void AddField(string fieldName, string value) => m_fields.Add(new KeyValuePair<string, string>(fieldName, value));
-        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString(System.Globalization.CultureInfo.InvariantCulture));
     }
 
     // Outcome of one request.
@@ -75,7 +74,6 @@ namespace UnityEngine
         private readonly Task<HttpResult> m_task;
         private HttpResult m_result;
         public WWW(string url, WWWForm form) => m_task = HttpResult.Post(url, form);
-        public bool isDone => m_task.IsCompleted;
         public string text => Finish().text;
         public string error => Finish().error;
 
@@ -101,7 +99,7 @@ namespace UnityEngine.Networking
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
         internal UnityWebRequest m_request;
-        public override bool isDone => m_request.m_task.IsCompleted;
+        internal override bool isDone => m_request.m_task.IsCompleted;
     }
 
     public class UnityWebRequest

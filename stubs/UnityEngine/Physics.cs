@@ -4,7 +4,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         internal bool m_enabled = true;
-        public bool isTrigger;
 
         public bool enabled { get => m_enabled; set => m_enabled = value; }
 
@@ -33,11 +32,8 @@ namespace UnityEngine
     {
         internal Collider m_collider;
         internal float m_distance;
-        internal Vector3 m_point;
         public Collider collider => m_collider;
         public float distance => m_distance;
-        public Vector3 point => m_point;
-        public Transform transform => m_collider == null ? null : m_collider.transform;
     }
 
     public static class Physics
@@ -62,7 +58,6 @@ namespace UnityEngine
                     hit = true;
                     hitInfo.m_collider = box;
                     hitInfo.m_distance = t;
-                    hitInfo.m_point = ray.GetPoint(t);
                 }
             }
             return hit;

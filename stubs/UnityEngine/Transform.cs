@@ -17,33 +17,35 @@ namespace UnityEngine
 
         // ---- Hierarchy ----
 
-        public Transform parent { get => m_parent; set => SetParent(value); }
-
-        // Keeps the world position and rotation (and approximately the world scale).
-        public void SetParent(Transform newParent)
+        // Setting keeps the world position and rotation (and approximately the world scale).
+        public Transform parent
         {
-            if (m_parent == newParent)
+            get => m_parent;
+            set
             {
-                return;
+                if (m_parent == value)
+                {
+                    return;
+                }
+                bool wasActive = gameObject.activeInHierarchy;
+                Vector3 pos = position;
+                Quaternion rot = rotation;
+                Vector3 scale = lossyScale;
+                if (m_parent != null)
+                {
+                    m_parent.m_children.Remove(this);
+                }
+                m_parent = value;
+                if (value != null)
+                {
+                    value.m_children.Add(this);
+                }
+                position = pos;
+                rotation = rot;
+                Vector3 ps = value != null ? value.lossyScale : Vector3.one;
+                m_localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+                EngineHost.ActiveChanged(gameObject, wasActive);
             }
-            bool wasActive = gameObject.activeInHierarchy;
-            Vector3 pos = position;
-            Quaternion rot = rotation;
-            Vector3 scale = lossyScale;
-            if (m_parent != null)
-            {
-                m_parent.m_children.Remove(this);
-            }
-            m_parent = newParent;
-            if (newParent != null)
-            {
-                newParent.m_children.Add(this);
-            }
-            position = pos;
-            rotation = rot;
-            Vector3 ps = newParent != null ? newParent.lossyScale : Vector3.one;
-            m_localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
-            EngineHost.ActiveChanged(gameObject, wasActive);
         }
 
         private static float Div(float a, float b) => b == 0f ? 0f : a / b;
@@ -78,7 +80,7 @@ namespace UnityEngine
 
         public Vector3 localPosition { get => m_localPosition; set => m_localPosition = value; }
 
-        public Quaternion localRotation { get => m_localRotation; set => m_localRotation = value.Normalized(); }
+        internal Quaternion localRotation { get => m_localRotation; set => m_localRotation = value.Normalized(); }
 
         public Vector3 localScale { get => m_localScale; set => m_localScale = value; }
 
@@ -86,7 +88,7 @@ namespace UnityEngine
 
         // ---- World ----
 
-        public Vector3 TransformPoint(Vector3 p)
+        internal Vector3 TransformPoint(Vector3 p)
         {
             Vector3 v = m_localPosition + m_localRotation * Vector3.Scale(m_localScale, p);
             return m_parent == null ? v : m_parent.TransformPoint(v);
@@ -114,12 +116,10 @@ namespace UnityEngine
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 
         // World scale, ignoring rotation (exact when parents are uniformly scaled).
-        public Vector3 lossyScale => m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale);
+        internal Vector3 lossyScale => m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale);
 
         public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
 
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
 
         // Rotates in local space by Euler angles (degrees).
         public void Rotate(float xAngle, float yAngle, float zAngle) => localRotation = m_localRotation * Quaternion.Euler(xAngle, yAngle, zAngle);

@@ -29,10 +29,9 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine.Playables
 {
+    // Empty: only the namespace is used (by a using directive).
     public enum PlayState
     {
-        Paused,
-        Playing
     }
 }
 
