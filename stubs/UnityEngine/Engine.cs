@@ -212,21 +212,10 @@ namespace UnityEngine
             RunInvokes();
             RunCoroutines();
 
-            // Engine components advance.
-            foreach (Component c in s_components.ToArray())
+            // Engine components advance (animation, audio, particles).
+            foreach (Component c in Live<Component>())
             {
-                if ((c is Animator || c is Animation || c is AudioSource || c is ParticleSystem)
-                    && !c.m_destroyed && !c.m_isAsset && c.IsOn && c.gameObject.activeInHierarchy)
-                {
-                    try
-                    {
-                        c.EngineTick(1f / 60f);
-                    }
-                    catch (Exception e)
-                    {
-                        Report(e);
-                    }
-                }
+                Hook(() => c.EngineTick(1f / 60f));
             }
 
             CheckTriggers();
@@ -516,7 +505,7 @@ namespace UnityEngine
             s_invokes.Add(new Invocation { owner = b, method = method, due = Now + time, repeat = repeat, seq = s_invokeSeq++ });
         }
 
-        internal static void CancelInvokes(MonoBehaviour b, string method) => s_invokes.RemoveAll(i => ReferenceEquals(i.owner, b) && (method == null || i.method == method));
+        internal static void CancelInvokes(MonoBehaviour b, string method) => s_invokes.RemoveAll(i => ReferenceEquals(i.owner, b) && i.method == method);
         internal static bool IsInvoking(MonoBehaviour b, string method) => s_invokes.Exists(i => ReferenceEquals(i.owner, b) && i.method == method && !b.m_destroyed);
 
         private static void RunInvokes()
@@ -672,7 +661,7 @@ namespace UnityEngine
 
         // ---- Triggers ----
 
-        // Enabled components of type T on active, non-asset objects, in creation order.
+        // Enabled components of type T on active, non-asset objects, in creation order (a snapshot).
         internal static List<T> Live<T>() where T : Component
         {
             var list = new List<T>();

@@ -55,11 +55,6 @@ namespace UnityEngine
         public static Object Instantiate(Object original) => Clone(original, null, null);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, position, rotation);
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Clone(original, null, null);
-        }
-
         private static Object Clone(Object original, Vector3? position, Quaternion? rotation)
         {
             if (IsNull(original))
