@@ -70,6 +70,33 @@ public class CoreTests : EngineTest
     public void TickMgrFiresOnFixedStepUntilUnregistered()
     {
         new GameObject("Tick").AddComponent<SCR_TickMgr>();
+        // A callback that swaps its own tick for a new one gets the pooled tick back, placed by
+        // RegisterTick alone: a lap of slots ahead in the list the callback emptied, or a slot
+        // tick, unregistered before their first firing, or a short tick after some. Unregistered,
+        // it goes back to the pool and nothing of it stays scheduled.
+        foreach ((int uInterval, int nFirst, int nFires) in new[] { (1270, 0, 2), (50, 0, 4), (8, 25, 25) })
+        {
+            int nNew = 0;
+            GameEngine.Tick.CSTick tickOld = null;
+            GameEngine.Tick.CSTick tickNew = null;
+            tickOld = SCR_TickMgr.RegisterTick(() =>
+            {
+                SCR_TickMgr.UnRegisterTick(tickOld);
+                tickNew = SCR_TickMgr.RegisterTick(() => nNew++, uInterval);
+            }, uInterval);
+            EngineHost.Run(uInterval / 1000f + 0.03f);
+            Assert.Same(tickOld, tickNew);
+            nNew = 0;
+            EngineHost.Run(nFirst * uInterval / 1000f);
+            Assert.Equal(nFirst, nNew);
+            SCR_TickMgr.UnRegisterTick(tickNew);
+            nNew = 0;
+            Assert.Same(tickNew, SCR_TickMgr.RegisterTick(() => nNew++, uInterval));
+            EngineHost.Run(nFires * uInterval / 1000f);
+            Assert.Equal(nFires, nNew);
+            SCR_TickMgr.UnRegisterTick(tickNew);
+        }
+
         int nCount = 0;
         GameEngine.Tick.CSTick tick = SCR_TickMgr.RegisterTick(() => nCount++, 50);
         EngineHost.Run(0.1f);

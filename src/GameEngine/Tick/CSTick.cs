@@ -58,14 +58,15 @@ namespace GameEngine.Tick
         public bool OnTick()
         {
             m_bNewTick = false;
-            // Returns false once unregistered, without calling the function.
+            // Returns false once unregistered, without calling the function, and when the
+            // function unregistered this tick and RegisterTick handed it out again, already placed.
             if (m_bInvalid)
             {
                 return false;
             }
 
             m_tickFunc();
-            return true;
+            return m_bNewTick == false;
         }
 
         public int interval
@@ -197,6 +198,7 @@ namespace GameEngine.Tick
         private int m_uCurRing;//当前环pos
         private int m_uCurPos;//当前环位置
         private int m_uInterval;//时间间隔毫秒，一个槽的时间
+        private bool m_bTicking;//正在遍历当前槽
 
         public CSTickMgr()
         {
@@ -226,10 +228,13 @@ namespace GameEngine.Tick
         {
             // Intervals are rounded up to whole slots, with the remainder kept in loan. For
             // example, 50 ms on 20 ms slots waits 3 slots with loan 10, then 2 slots with loan 0,
-            // giving two firings per 100 ms. An interval shorter than a slot goes into the current
-            // slot and repeats inside OnTick. It must be above zero, or that repeat loop never
+            // giving two firings per 100 ms. An interval shorter than a slot goes into the next slot
+            // to run and repeats inside OnTick. It must be above zero, or that repeat loop never
             // ends.
             CSTick tickImp = CSTick.CreateTickTmp(func, uTickInterval);
+            // Registered from a callback inside OnTick, the current slot is being walked, so the
+            // tick counts from the slot after it.
+            int uCurPos = m_bTicking ? m_uCurPos + 1 : m_uCurPos;
             int uSlotify = uTickInterval / m_uInterval;//间隔时间相对于逻辑循环时间的倍数
             if (uSlotify != 0)
             {
@@ -244,17 +249,17 @@ namespace GameEngine.Tick
                     tickImp.loan = 0;
                 }
 
-                // m_uCurPos is the next slot to run, so a wait of uSlotify slots ends in slot
-                // m_uCurPos + uSlotify - 1. Example: with slot 10 next, a 200-slot wait lands in
+                // uCurPos is the next slot to run, so a wait of uSlotify slots ends in slot
+                // uCurPos + uSlotify - 1. Example: with slot 10 next, a 200-slot wait lands in
                 // slot 17 of ring current+3. That slot skips the list until its ring comes round.
-                tickImp.slotPos = (uSlotify - 1 + m_uCurPos) % SLOT_SIZE;
-                tickImp.ring = ((uSlotify - 1 + m_uCurPos) / SLOT_SIZE) + m_uCurRing;
+                tickImp.slotPos = (uSlotify - 1 + uCurPos) % SLOT_SIZE;
+                tickImp.ring = ((uSlotify - 1 + uCurPos) / SLOT_SIZE) + m_uCurRing;
             }
             else
             {
                 tickImp.loan = 0;
-                tickImp.slotPos = m_uCurPos;
-                tickImp.ring = m_uCurRing;
+                tickImp.slotPos = uCurPos % SLOT_SIZE;
+                tickImp.ring = (uCurPos / SLOT_SIZE) + m_uCurRing;
             }
 
             m_arrTickSlot[tickImp.slotPos].AddTick(tickImp);
@@ -280,6 +285,7 @@ namespace GameEngine.Tick
             if (tickList != null)
             {
                 int uSlotPos;
+                m_bTicking = true;
                 foreach (CSTick tickImp in tickList)
                 {
                     int interval = tickImp.interval;
@@ -342,8 +348,13 @@ namespace GameEngine.Tick
                         m_arrTickSlot[tickImp.slotPos].AddTick(tickImp);//添加回
                     }
                 }
-                // Ticks kept are already in other lists, so this one can be recycled.
-                m_arrTickSlot[m_uCurPos].ClearTickList(tickList);//清除这个环
+                m_bTicking = false;
+                // Ticks kept are already in other lists, so this one can be recycled, unless a
+                // callback emptied it and RegisterTick took it back for a later ring.
+                if (tickList.ring == m_uCurRing)
+                {
+                    m_arrTickSlot[m_uCurPos].ClearTickList(tickList);//清除这个环
+                }
             }
 
             //环1环
