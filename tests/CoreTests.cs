@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -135,9 +136,21 @@ public class CoreTests : EngineTest
         Assert.False(pCheck.InPolygon(new Vector3(3, 0, 1), arrSquare));
         Assert.True(pCheck.InPolygon(new Vector3(2, 0, 1), arrSquare));
 
-        DateTime time = CSDateTimes.ConvertIntDateTime(1500000000);
-        Assert.Equal(DateTimeOffset.FromUnixTimeSeconds(1500000000).UtcDateTime, time.ToUniversalTime());
-        Assert.Equal(1500000000d, CSDateTimes.ConvertDateTimeInt(time));
+        // A summer timestamp takes the summer offset, in a zone whose epoch was in winter time
+        string strTz = Environment.GetEnvironmentVariable("TZ");
+        try
+        {
+            Environment.SetEnvironmentVariable("TZ", "Europe/Berlin");
+            CultureInfo.CurrentCulture.ClearCachedData();
+            DateTime time = CSDateTimes.ConvertIntDateTime(1500000000);
+            Assert.Equal(new DateTime(2017, 7, 14, 4, 40, 0), time);
+            Assert.Equal(1500000000d, CSDateTimes.ConvertDateTimeInt(time));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TZ", strTz);
+            CultureInfo.CurrentCulture.ClearCachedData();
+        }
 
         TextFile.CreateFile(m_strDir, "log.txt", "one");
         TextFile.CreateFile(m_strDir, "log.txt", "two");

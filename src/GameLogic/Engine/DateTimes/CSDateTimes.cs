@@ -13,9 +13,9 @@ namespace GameLogic.Engine.DateTimes
         public static System.DateTime ConvertIntDateTime(int uTime)
         {
             System.DateTime time = System.DateTime.MinValue;
-            // The 1970-01-01 epoch is shifted to local time, so uTime is read as UTC seconds and
-            // the result is local time.
-            time = System.TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1)).AddSeconds(uTime);
+            // uTime is read as UTC seconds and the result is local time, with the offset in force
+            // at that moment.
+            time = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc).AddSeconds(uTime).ToLocalTime();
             return time;
         }
         /// <summary>
@@ -24,9 +24,9 @@ namespace GameLogic.Engine.DateTimes
         public static double ConvertDateTimeInt(System.DateTime dateTime)
         {
             double intResult = 0;
-            System.DateTime startTime = System.TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1));
-            // Fractional seconds, with dateTime taken as local time.
-            intResult = (dateTime - startTime).TotalSeconds;
+            System.DateTime startTime = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
+            // Fractional seconds, with dateTime taken as local time unless its Kind is Utc.
+            intResult = (dateTime.ToUniversalTime() - startTime).TotalSeconds;
             return intResult;
         }
     }
