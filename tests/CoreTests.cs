@@ -61,10 +61,31 @@ public class CoreTests : EngineTest
         Assert.Equal(2, CSSymbolCfg.GetData(12)[3].TurnFlag);
         Assert.Equal(6, CSSymbolCfg.GetData(11).Count);
         Assert.Null(CSSymbolCfg.GetData(99));
+        // Decimals read the same on a device whose culture writes a decimal comma
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            typeof(CSSymbolCfg).GetMethod("Load", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { "Scene/Symbol/Symbol_1Cfg" });
+            Assert.Equal(3.5f, CSSymbolCfg.GetData(11)[2].Time);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
 
         // The Resources-text parser gives the same data rows as the loose-file reader
         string strText = File.ReadAllText(Application.dataPath + "/Resources/Cfg/Tgt/Scene/ChapterCfg.txt");
         Assert.Equal(CSCfgLoad.GetResStringDiy(strText)[3], CSCfgLoad.LoadTxtData("Scene/ChapterCfg")[3]);
+
+        // A hot-update table in the resource path is read before the shipped ones
+        FieldInfo resPath = typeof(CSCfgLoad).GetField("m_ResPath", BindingFlags.NonPublic | BindingFlags.Static);
+        object strResPath = resPath.GetValue(null);
+        resPath.SetValue(null, m_strDir + "/");
+        Directory.CreateDirectory(m_strDir + "/Scene");
+        File.WriteAllText(m_strDir + "/Scene/HotCfg.txt", "章节ID\t关卡序号\n7\t2\n");
+        Assert.Equal("2", CSCfgLoad.LoadTxtData("Scene/HotCfg")[1]["关卡序号"]);
+        resPath.SetValue(null, strResPath);
     }
 
     [Fact]

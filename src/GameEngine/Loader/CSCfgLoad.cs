@@ -30,7 +30,7 @@ namespace GameEngine.Loader
             if (File.Exists(fileName))
             {
                 List<Dictionary<string, string>> rows = new List<Dictionary<string, string>>();
-                StreamReader m_StreamReader = new StreamReader(fileName, Encoding.Default);
+                using StreamReader m_StreamReader = new StreamReader(fileName, Encoding.Default);
                 // Row 0 is the header itself, keyed "0", "1", and so on. Later rows are keyed by
                 // header names through it.
                 retRowList = ReadText(m_StreamReader, retRowList);
@@ -160,7 +160,7 @@ namespace GameEngine.Loader
             //我的业务文件
             string ret = m_ResPath + filename;
             // Returns the path without the extension; LoadTxtData appends ".txt".
-            if (File.Exists(ret))
+            if (File.Exists(ret + ".txt"))
             {
                 return ret;
             }

@@ -41,12 +41,11 @@ namespace GameLogic.Config
             {
                 int uStageId = int.Parse(lstData[i]["关卡ID"]);
                 int uIndex = int.Parse(lstData[i]["索引"]);
-                // float.Parse uses the current culture, so a decimal comma or point in the data
-                // must match it.
-                float fTime = float.Parse(lstData[i]["时间"]);
+                // The tables write decimals with a point, whatever the device's culture.
+                float fTime = float.Parse(lstData[i]["时间"], System.Globalization.CultureInfo.InvariantCulture);
                 int uType = int.Parse(lstData[i]["类别"]);
                 string strEffId = lstData[i]["特效ID"];
-                float fLeaveTime = float.Parse(lstData[i]["播放时间"]);
+                float fLeaveTime = float.Parse(lstData[i]["播放时间"], System.Globalization.CultureInfo.InvariantCulture);
                 int uFlag = int.Parse(lstData[i]["转弯"]);
                 CSSymbolCfg pSymbol = new CSSymbolCfg();
                 pSymbol.StageId = uStageId;
