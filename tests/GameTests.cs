@@ -327,10 +327,18 @@ public class GameTests : EngineTest
             over.ShowWnd(arrScore[i]);
             Assert.Equal(arrStars[i], Shown(stars));
         }
-        // The best score is kept; the grade is saved only until the stage is passed (3)
+        // The best score and grade are kept
         over.ShowWnd(400);
         Assert.Equal("656", Save("关卡0_1分数"));
-        Assert.Equal("3", Save("关卡0_1等级"));
+        Assert.Equal("5", Save("关卡0_1等级"));
+        // Passing an earlier chapter's last stage keeps the top progress
+        CSSaveData.saveData("最高章节", "2", "逻辑数据");
+        CSSaveData.saveData("最高关卡", "3", "逻辑数据");
+        CSGameApp.Instance.GameState.GameChapter = 1;
+        CSGameApp.Instance.GameState.GameStage = 4;
+        over.ShowWnd(540);
+        Assert.Equal("5", Save("关卡1_4等级"));
+        Assert.Equal("2,3", Save("最高章节") + "," + Save("最高关卡"));
         Assert.Empty(EngineHost.Exceptions);
     }
 

@@ -167,7 +167,7 @@ namespace GameLogic.UI
             {
                 Debug.LogError("Log2.1");
                 //如果评级比历史评级高，保存历史评级
-                if (strdate == string.Empty || int.Parse(strdate) < int.Parse(strUnLockLevel))
+                if (strdate == string.Empty || int.Parse(strdate) < int.Parse(strLevel))
                 {
                     Debug.LogError("Log2.2");
                     m_bPlayEndMusic = true;
@@ -181,7 +181,7 @@ namespace GameLogic.UI
                         String strTopLevel = CSSaveData.readData("最高关卡");
 
                         //如果当前关卡更高
-                        if (strTopChapter == string.Empty || int.Parse(strTopChapter) < uChapter || int.Parse(strTopLevel) <= uStage)
+                        if (strTopChapter == string.Empty || int.Parse(strTopChapter) < uChapter || int.Parse(strTopChapter) == uChapter && int.Parse(strTopLevel) <= uStage)
                         {
                             Debug.LogError("Log2.4");
                             //保存高级数据
