@@ -256,6 +256,27 @@ public class GameTests : EngineTest
     }
 
     [Fact]
+    public void TutorialHoldTakenBackFromThePoolKeepsItsLength()
+    {
+        Load("Demo2Scene");
+        EngineHost.Step();
+        SCR_RefreshSymbolMgr mgr = SCR_RefreshSymbolMgr.Instance;
+        // Tap and swipe done, the 1 s hold comes; done badly, its model goes back to the pool
+        for (int i = 0; i < 2; i++)
+        {
+            mgr.RemoveFinishGuide(mgr.lstItemShow.Last().GetComponent<SCR_SymbolItem>().SymItem);
+            mgr.RefreshGuideGame();
+        }
+        Transform hold = mgr.lstItemShow.Last();
+        Assert.Equal(15f, hold.localScale.z);
+        CSObjectPoolMgr.PushGameObject("4符号模型", hold.gameObject);
+        mgr.RefreshGuideGame();
+        Assert.Same(hold, mgr.lstItemShow.Last());
+        Assert.Equal(15f, hold.localScale.z);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
     public void PauseStopsCarAndSongCancelResumesOkGoesToMenu()
     {
         StagePlayer p = Begin(0, 1);

@@ -315,8 +315,8 @@ namespace GameLogic.Scene.GameScene
                     Transform transStart = goSymobl.transform.Find("Start");
                     transEnd.parent = null;
                     transStart.parent = null;
-                    // Unlike NormalGame, scale is not reset first, so a reused pooled hold model
-                    // adds to its earlier stretch.
+                    // Scale is reset because pooled objects keep their previous stretch.
+                    goSymobl.transform.localScale = Vector3.one;
                     goSymobl.transform.localScale += Vector3.forward * (15f * itemSymbol.fLeaveTime - 1f);
                     transStart.parent = goSymobl.transform;
                     transEnd.parent = goSymobl.transform;
