@@ -127,6 +127,16 @@ public class MenuTests : EngineTest
         Assert.Empty(EngineHost.Exceptions);
     }
 
+    static GameObject Hidden(GameObject go, GameObject goParent)
+    {
+        go.SetActive(false);
+        if (goParent != null)
+        {
+            go.transform.parent = goParent.transform;
+        }
+        return go;
+    }
+
     [Fact]
     public void SystemLanguagePicksTexts()
     {
@@ -140,6 +150,14 @@ public class MenuTests : EngineTest
                 Assert.Equal(bChinese ? "第1关" : "NO.1", Child("Stage1_1", "UnLock/Name").GetComponent<Text>().text);
                 Assert.Equal(bChinese ? "未解锁" : "UnLock", Child("Stage1_4", "Lock/LockText").GetComponent<Text>().text);
                 Assert.Equal(bChinese, Child("Title", "CH_Lable_Level").activeSelf);
+                // Labels inactive when the manager wakes are switched too
+                GameObject goLabels = new GameObject("Labels");
+                GameObject goEnglish = Hidden(new GameObject("EN_Label_Level"), goLabels);
+                GameObject goChinese = Hidden(new GameObject("CH_Lable_Level"), goLabels);
+                GameObject goLang = Hidden(new GameObject("LanguageMgr"), null);
+                goLang.AddComponent<GameLogic.UI.SCR_LanguageMgr>()._arrLangParent = new GameObject[] { goLabels };
+                goLang.SetActive(true);
+                Assert.Equal((!bChinese, bChinese), (goEnglish.activeSelf, goChinese.activeSelf));
                 Assert.Empty(EngineHost.Exceptions);
             }
         }

@@ -52,7 +52,7 @@ namespace GameLogic.UI
                 {
                     // The search includes inactive children and matches these exact names,
                     // including the spelling "Lable" on the Chinese label.
-                    foreach (Transform t in _arrLangParent[i].GetComponentsInChildren<Transform>())
+                    foreach (Transform t in _arrLangParent[i].GetComponentsInChildren<Transform>(true))
                     {
                         if (t.name == "EN_Label_Level")
                         {
