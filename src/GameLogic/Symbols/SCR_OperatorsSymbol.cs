@@ -268,7 +268,7 @@ namespace GameLogic.Symbols
                     // Assumes the hold effect was shown on hold-down; without it this dereferences
                     // null.
                     CSObjectPoolMgr.PushGameObject(m_goSymbolEffect.name, m_goSymbolEffect);
-
+                    m_goSymbolEffect = null;
                     
                     //销毁按键符号
                     DestroySymbol();
@@ -412,15 +412,16 @@ namespace GameLogic.Symbols
                 //点击输入
                 if (m_fCheckTime < 0.1f)
                 {
-                    fRadio = 1.2f;
                     sName = "GOOD";
                     if(SCR_CarMoveMgr.Instance.bGuide)
                     {
+                        fRadio = 1.2f;
                         sName = "PERFECT";
                     }
                 }
                 else if (m_fCheckTime >= 0.1f && m_fCheckTime < 0.2f)
                 {
+                    fRadio = 1.2f;
                     sName = "PERFECT";
                 }
                 else if (m_fCheckTime >= 0.2f)
