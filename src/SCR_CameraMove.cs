@@ -125,14 +125,14 @@ public class SCR_CameraMove : MonoBehaviour
             return;
         }
 
-        if (uChp != m_uAppearAnimation)
-        {
-            _arrWnd[m_uAppearAnimation].SetActive(false);
-        }
-
         if (uValid > 4 || uValid < 0)
         {
             return;
+        }
+
+        if (uChp != m_uAppearAnimation)
+        {
+            _arrWnd[m_uAppearAnimation].SetActive(false);
         }
 
         ChangeShowWnd(uValid, bNext);

@@ -38,6 +38,7 @@ public class SCR_TickMgr : MonoBehaviour
         {
             ms_lstTickMgr[i].Reset();
         }
+        ms_lstTickMgr.Remove(m_tickMgr);
     }
 
     public static void RegisterTickMgr(CSTickMgr tickMgr)

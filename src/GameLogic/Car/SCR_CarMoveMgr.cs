@@ -209,7 +209,7 @@ namespace GameLogic.Car
                         UnityEngine.Debug.Log("uNum" + uNum);
                         // The end is delayed by one second with Invoke, and Update stops reading
                         // input once m_bOver is set.
-                        if (uNum <= 0)
+                        if (uNum == 0)
                         {
                             m_bOver = true;
                             UnityEngine.Debug.LogError("游戏结束");

@@ -113,6 +113,10 @@ namespace GameLogic.UI.UIInput
             m_fSelectTime = 2.0f;
             if (m_btnSelect != null)
             {
+                if (m_btnSelect._goSelectEffect != null)
+                {
+                    m_btnSelect._goSelectEffect.SetActive(false);
+                }
                 m_btnSelect = null;
             }
         }
