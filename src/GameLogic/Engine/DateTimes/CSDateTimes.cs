@@ -15,7 +15,7 @@ namespace GameLogic.Engine.DateTimes
             System.DateTime time = System.DateTime.MinValue;
             // uTime is read as UTC seconds and the result is local time, with the offset in force
             // at that moment.
-            time = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc).AddSeconds(uTime).ToLocalTime();
+            time = System.DateTime.UnixEpoch.AddSeconds(uTime).ToLocalTime();
             return time;
         }
         /// <summary>
@@ -24,7 +24,7 @@ namespace GameLogic.Engine.DateTimes
         public static double ConvertDateTimeInt(System.DateTime dateTime)
         {
             double intResult = 0;
-            System.DateTime startTime = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
+            System.DateTime startTime = System.DateTime.UnixEpoch;
             // Fractional seconds, with dateTime taken as local time unless its Kind is Utc.
             intResult = (dateTime.ToUniversalTime() - startTime).TotalSeconds;
             return intResult;
