@@ -15,12 +15,12 @@ public class SCR_CameraMove : MonoBehaviour
     public static SCR_CameraMove Instance { get; private set; }
 
     private int m_uAppearAnimation = -1;
-    private float m_fLastApperTime = -99f;
+    private float m_fLastAppearTime = -99f;
 
     public Transform[] _arrTrans;
     private Animator[] m_arrAnimation;
     private int m_uDisAppearAnimation;
-    private float m_fApperTime;
+    private float m_fAppearTime;
 
     private void Awake()
     {
@@ -76,7 +76,7 @@ public class SCR_CameraMove : MonoBehaviour
         }
         // If the last appear animation is still running, that window is hidden at once so two
         // windows never overlap mid-animation.
-        if (Time.time - m_fLastApperTime < m_fApperTime)
+        if (Time.time - m_fLastAppearTime < m_fAppearTime)
         {
             _arrWnd[m_uAppearAnimation].SetActive(false);
         }
@@ -104,10 +104,10 @@ public class SCR_CameraMove : MonoBehaviour
             m_arrAnimation[cur].Play("L_Appear_tor");
         }
 
-        m_fLastApperTime = Time.time;
+        m_fLastAppearTime = Time.time;
         // Records the length of the state now playing, which the next call uses to tell whether
         // this appear is still in progress.
-        m_fApperTime = m_arrAnimation[cur].GetCurrentAnimatorStateInfo(0).length;
+        m_fAppearTime = m_arrAnimation[cur].GetCurrentAnimatorStateInfo(0).length;
 
     }
 

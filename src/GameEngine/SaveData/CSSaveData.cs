@@ -16,9 +16,9 @@ namespace GameEngine.SaveData
     {
         static string XmlContent = string.Empty;
         /// <summary>
-        /// PlayerPres名称
+        /// PlayerPrefs名称
         /// </summary>
-        static string PlayerPresName = "XmlContent";
+        static string PlayerPrefsName = "XmlContent";
 
         /// <summary>
         /// 文件位置
@@ -160,9 +160,9 @@ namespace GameEngine.SaveData
 
             // With nothing stored, returns a fresh empty dictionary and caches nothing, so the
             // next read checks PlayerPrefs again.
-            if (PlayerPrefs.HasKey(PlayerPresName))
+            if (PlayerPrefs.HasKey(PlayerPrefsName))
             {
-                xmldoc.LoadXml(PlayerPrefs.GetString(PlayerPresName));
+                xmldoc.LoadXml(PlayerPrefs.GetString(PlayerPrefsName));
             }
             else
             {
@@ -213,15 +213,15 @@ namespace GameEngine.SaveData
             try
             {
                 XmlNode xmlWrite;
-                /// PlayerPres是否有值
-                if (!PlayerPrefs.HasKey(PlayerPresName))
+                /// PlayerPrefs是否有值
+                if (!PlayerPrefs.HasKey(PlayerPrefsName))
                 {
                     xmlWrite = xmldoc.CreateElement("Msg");
                 }
                 else
                 {
                     /// Load Xml
-                    xmldoc.LoadXml(PlayerPrefs.GetString(PlayerPresName));
+                    xmldoc.LoadXml(PlayerPrefs.GetString(PlayerPrefsName));
                     xmlWrite = xmldoc.SelectSingleNode("Msg");
                     XmlNodeList retXNList = xmlWrite.ChildNodes;
 
@@ -272,7 +272,7 @@ namespace GameEngine.SaveData
                 xmldoc.AppendChild(xmlWrite);
                 // PlayerPrefs holds the value in memory; Unity writes it to disk on
                 // PlayerPrefs.Save or on quit.
-                PlayerPrefs.SetString(PlayerPresName, xmldoc.InnerXml);
+                PlayerPrefs.SetString(PlayerPrefsName, xmldoc.InnerXml);
                 xmldoc.RemoveAll();
                 xmldoc = null;
 

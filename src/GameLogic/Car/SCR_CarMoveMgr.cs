@@ -60,7 +60,7 @@ namespace GameLogic.Car
                 }
             }
             Instance = this;
-            CSObjectPoolMgr.InitBatterScenePools();
+            CSObjectPoolMgr.InitBattleScenePools();
             UnityEngine.Application.targetFrameRate = 60;
             string strLog = GameEngine.SaveData.CSSaveData.readData("Guide");
             // The guide runs until the save key "Guide" holds "Finish", which the last guide step

@@ -13,7 +13,7 @@ namespace GameLogic.Car
         public List<Transform> lstTransform { get; private set; }
         void Start()
         {
-            // Init is lazy, so GetRaodPos works even if it is called before Start.
+            // Init is lazy, so GetRoadPos works even if it is called before Start.
             if (lstTransform == null)
             {
                 Init();
@@ -32,7 +32,7 @@ namespace GameLogic.Car
             }
         }
 
-        public Vector3 GetRaodPos(float fCurTime, float fAllTime)
+        public Vector3 GetRoadPos(float fCurTime, float fAllTime)
         {
             if (lstTransform == null)
             {

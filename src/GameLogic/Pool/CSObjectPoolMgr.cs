@@ -14,7 +14,7 @@ namespace GameLogic.Pool
         /// <summary>
         /// A new game scene starts with empty pools; objects of the last scene are gone.
         /// </summary>
-        public static void InitBatterScenePools()
+        public static void InitBattleScenePools()
         {
             ms_dictPool = new Dictionary<string, List<GameObject>>();
         }

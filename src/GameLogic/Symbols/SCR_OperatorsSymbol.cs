@@ -405,7 +405,7 @@ namespace GameLogic.Symbols
             }
             //计算时间的倍率(PERFECT-BONUS)
 
-            float fRadio = 1.0f;
+            float fRatio = 1.0f;
             string sName = "GOOD";
             if (m_Symbolitem.uSymbolId == 1 || m_Symbolitem.uSymbolId == 2)
             {
@@ -415,18 +415,18 @@ namespace GameLogic.Symbols
                     sName = "GOOD";
                     if(SCR_CarMoveMgr.Instance.bGuide)
                     {
-                        fRadio = 1.2f;
+                        fRatio = 1.2f;
                         sName = "PERFECT";
                     }
                 }
                 else if (m_fCheckTime >= 0.1f && m_fCheckTime < 0.2f)
                 {
-                    fRadio = 1.2f;
+                    fRatio = 1.2f;
                     sName = "PERFECT";
                 }
                 else if (m_fCheckTime >= 0.2f)
                 {
-                    fRadio = 0.7f;
+                    fRatio = 0.7f;
                     sName = "BAD";
                 }
                 
@@ -436,7 +436,7 @@ namespace GameLogic.Symbols
                 //长按输入
                 if (m_fLeaveTime < 0.3f)
                 {
-                    fRadio = 1.2f;
+                    fRatio = 1.2f;
                     sName = "PERFECT";
                 }
                 else if (m_fLeaveTime >= 0.3f && m_fLeaveTime < 0.6f)
@@ -445,7 +445,7 @@ namespace GameLogic.Symbols
                 }
                 else if (m_fLeaveTime >= 0.6f)
                 {
-                    fRadio = 0.7f;
+                    fRatio = 0.7f;
                     sName = "BAD";
                 }
             }
@@ -455,11 +455,11 @@ namespace GameLogic.Symbols
             {
                 // The 1.15 bonus applies only when m_bDoubleHit is set, and the result is
                 // truncated to int.
-                Score += (int)(uScore * fRadio * 1.15f);
+                Score += (int)(uScore * fRatio * 1.15f);
             }
             else
             {
-                Score += (int)(uScore * fRadio);
+                Score += (int)(uScore * fRatio);
             }
 
             //显示识别

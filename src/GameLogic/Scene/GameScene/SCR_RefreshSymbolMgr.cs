@@ -106,7 +106,7 @@ namespace GameLogic.Scene.GameScene
                         // the position comes from that piece instead of the straight.
                         if (fDisTime <= fOldFade && fOldFade != 0)
                         {
-                            vecPos1 = m_road.GetRaodPos(fDisTime,fOldFade);
+                            vecPos1 = m_road.GetRoadPos(fDisTime,fOldFade);
                         }
                         SymbolItem itemSymbol;
                         itemSymbol = new SymbolItem();
@@ -244,29 +244,29 @@ namespace GameLogic.Scene.GameScene
                     {
                         //出现符号刷新   
                         string sName = m_lstItem[i].uSymbolId + "符号模型";
-                        GameObject goSymobl = CSObjectPoolMgr.GetGameObject(sName, false);
+                        GameObject goSymbol = CSObjectPoolMgr.GetGameObject(sName, false);
 
-                        goSymobl.transform.position = (m_lstItem[i].vecPos);
-                        goSymobl.transform.forward = m_lstItem[i].vecDir;
+                        goSymbol.transform.position = (m_lstItem[i].vecPos);
+                        goSymbol.transform.forward = m_lstItem[i].vecDir;
 
                         // Hold symbols (4 and 5): Start and End are detached before scaling so
                         // only the body stretches to 15 units per second of hold, then End is
                         // moved back by the same length.
                         if (m_lstItem[i].uSymbolId == 4 || m_lstItem[i].uSymbolId == 5)
                         {
-                            Transform transEnd = goSymobl.transform.Find("End");
-                            Transform transStart = goSymobl.transform.Find("Start");
+                            Transform transEnd = goSymbol.transform.Find("End");
+                            Transform transStart = goSymbol.transform.Find("Start");
                             transEnd.parent = null;
                             transStart.parent = null;
                             // Scale is reset because pooled objects keep their previous stretch.
-                            goSymobl.transform.localScale = Vector3.one;
-                            goSymobl.transform.localScale += Vector3.forward * (15f * m_lstItem[i].fLeaveTime - 1f);
-                            transStart.parent = goSymobl.transform;
-                            transEnd.parent = goSymobl.transform;
+                            goSymbol.transform.localScale = Vector3.one;
+                            goSymbol.transform.localScale += Vector3.forward * (15f * m_lstItem[i].fLeaveTime - 1f);
+                            transStart.parent = goSymbol.transform;
+                            transEnd.parent = goSymbol.transform;
                             transEnd.localPosition += Vector3.back * (15 * m_lstItem[i].fLeaveTime);
                         }
-                        goSymobl.GetComponentInChildren<SCR_SymbolItem>().SetSymbolInfo(m_lstItem[i], sName);
-                        lstItemShow.Add(goSymobl.transform);
+                        goSymbol.GetComponentInChildren<SCR_SymbolItem>().SetSymbolInfo(m_lstItem[i], sName);
+                        lstItemShow.Add(goSymbol.transform);
                         m_lstTempItem.Add(m_lstItem[i]);
                     }
                 }
@@ -304,26 +304,26 @@ namespace GameLogic.Scene.GameScene
             }
             {
                 string sName = itemSymbol.uSymbolId + "符号模型";
-                GameObject goSymobl = CSObjectPoolMgr.GetGameObject(sName, false);
+                GameObject goSymbol = CSObjectPoolMgr.GetGameObject(sName, false);
 
-                goSymobl.transform.position = SCR_CarMoveMgr.Instance.transform.position - Vector3.forward * 15f * 3f;
-                goSymobl.transform.forward = itemSymbol.vecDir;
+                goSymbol.transform.position = SCR_CarMoveMgr.Instance.transform.position - Vector3.forward * 15f * 3f;
+                goSymbol.transform.forward = itemSymbol.vecDir;
 
                 if (itemSymbol.uSymbolId == 4 || itemSymbol.uSymbolId == 5)
                 {
-                    Transform transEnd = goSymobl.transform.Find("End");
-                    Transform transStart = goSymobl.transform.Find("Start");
+                    Transform transEnd = goSymbol.transform.Find("End");
+                    Transform transStart = goSymbol.transform.Find("Start");
                     transEnd.parent = null;
                     transStart.parent = null;
                     // Scale is reset because pooled objects keep their previous stretch.
-                    goSymobl.transform.localScale = Vector3.one;
-                    goSymobl.transform.localScale += Vector3.forward * (15f * itemSymbol.fLeaveTime - 1f);
-                    transStart.parent = goSymobl.transform;
-                    transEnd.parent = goSymobl.transform;
+                    goSymbol.transform.localScale = Vector3.one;
+                    goSymbol.transform.localScale += Vector3.forward * (15f * itemSymbol.fLeaveTime - 1f);
+                    transStart.parent = goSymbol.transform;
+                    transEnd.parent = goSymbol.transform;
                     transEnd.localPosition += Vector3.back * (15 * itemSymbol.fLeaveTime);
                 }
-                goSymobl.GetComponentInChildren<SCR_SymbolItem>().SetSymbolInfo(itemSymbol, sName);
-                lstItemShow.Add(goSymobl.transform);
+                goSymbol.GetComponentInChildren<SCR_SymbolItem>().SetSymbolInfo(itemSymbol, sName);
+                lstItemShow.Add(goSymbol.transform);
             }
         }
 
