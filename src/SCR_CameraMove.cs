@@ -26,29 +26,29 @@ public class SCR_CameraMove : MonoBehaviour
     {
         // A saved top chapter of 5 is shown as chapter 4 stage 4, and chapter 4 stage 5 as stage
         // 4, so the window index stays within the five windows.
-        String strNum = GameEngine.SaveData.CSSaveData.readData("最高章节");
-        String strNum2 = GameEngine.SaveData.CSSaveData.readData("最高关卡");
-        if (strNum == "5")
+        String strMaxChapter = GameEngine.SaveData.CSSaveData.readData("最高章节");
+        String strMaxStage = GameEngine.SaveData.CSSaveData.readData("最高关卡");
+        if (strMaxChapter == "5")
         {
-            strNum = "4";
-            strNum2 = "4";
+            strMaxChapter = "4";
+            strMaxStage = "4";
         }
-        if (strNum == "4" && strNum2 == "5")
+        if (strMaxChapter == "4" && strMaxStage == "5")
         {
-            strNum2 = "4";
+            strMaxStage = "4";
         }
 
 
         // With no save data the start is chapter 0 and stage 1.
         int uMaxChapter = 0;
-        if (strNum != String.Empty)
+        if (strMaxChapter != String.Empty)
         {
-            uMaxChapter = int.Parse(strNum);
+            uMaxChapter = int.Parse(strMaxChapter);
         }
         int uMaxStage = 1;
-        if (strNum2 != String.Empty)
+        if (strMaxStage != String.Empty)
         {
-            uMaxStage = int.Parse(strNum2);
+            uMaxStage = int.Parse(strMaxStage);
         }
 
         m_arrAnimation = new Animator[5];
@@ -117,15 +117,15 @@ public class SCR_CameraMove : MonoBehaviour
     /// </summary>
     public void ChangeShowChp(int uChp, bool bNext)
     {
-        int uNp = uChp - 1;
-        int uNe = uChp + 1;
-        int uValid = bNext ? uNe : uNp;
-        if (uValid == m_uAppearAnimation)
+        int uLast = uChp - 1;
+        int uNext = uChp + 1;
+        int uTarget = bNext ? uNext : uLast;
+        if (uTarget == m_uAppearAnimation)
         {
             return;
         }
 
-        if (uValid > 4 || uValid < 0)
+        if (uTarget > 4 || uTarget < 0)
         {
             return;
         }
@@ -135,7 +135,7 @@ public class SCR_CameraMove : MonoBehaviour
             _arrWnd[m_uAppearAnimation].SetActive(false);
         }
 
-        ChangeShowWnd(uValid, bNext);
+        ChangeShowWnd(uTarget, bNext);
     }
 
     private int m_uChp;
@@ -161,23 +161,23 @@ public class SCR_CameraMove : MonoBehaviour
     /// </summary>
     void StartMoveInvoke()
     {
-        int uUp = m_uChp - 1;
-        int uDown = m_uChp + 1;
+        int uLast = m_uChp - 1;
+        int uNext = m_uChp + 1;
 
-        int uValid = m_bNext ? uDown : uUp;
+        int uTarget = m_bNext ? uNext : uLast;
 
-        if (uValid > 4 || uValid < 0)
+        if (uTarget > 4 || uTarget < 0)
         {
             return;
         }
 
-        ChangeShowWnd(uValid, m_bNext);
+        ChangeShowWnd(uTarget, m_bNext);
 
         // The path runs from the current chapter anchor to the target anchor at a linear speed of
         // 200 units per second.
         Transform[] arrpath = new Transform[2];
         arrpath[0] = _arrTrans[m_uChp];
-        arrpath[1] = _arrTrans[uValid];
+        arrpath[1] = _arrTrans[uTarget];
         Hashtable hash = new Hashtable();
         hash.Add("path", arrpath);
         hash.Add("easeType", iTween.EaseType.linear);

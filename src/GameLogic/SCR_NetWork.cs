@@ -29,9 +29,9 @@ namespace GameLogic
         /// </summary>
         public string PlayerScore { get; private set; }
 
-        public CSPlayerRankInfo(string uRank, string sName, string sScore)
+        public CSPlayerRankInfo(string sRank, string sName, string sScore)
         {
-            Rank = uRank;
+            Rank = sRank;
             PlayerName = sName;
             PlayerScore = sScore;
         }
@@ -183,11 +183,11 @@ namespace GameLogic
                     JsonData jdd = jd[0][i];
                     
                     // Rank is the row's position in the reply, not a value from the server.
-                    string uRank = (i + 1) + "";
+                    string sRank = (i + 1) + "";
                     string sName = (string)jdd["user_name"];
-                    int sTopScore = (int)jdd["top_score"];
+                    int uTopScore = (int)jdd["top_score"];
                     
-                    CSPlayerRankInfo _player = new CSPlayerRankInfo(uRank, sName, sTopScore + "");
+                    CSPlayerRankInfo _player = new CSPlayerRankInfo(sRank, sName, uTopScore + "");
                     dicInfo[i] = _player;
                 }
                 if (SCR_ScoreWndMgr.Instance != null)

@@ -30,14 +30,14 @@ namespace GameEngine.Loader
             if (File.Exists(fileName))
             {
                 List<Dictionary<string, string>> rows = new List<Dictionary<string, string>>();
-                using StreamReader m_StreamReader = new StreamReader(fileName, Encoding.Default);
+                using StreamReader streamReader = new StreamReader(fileName, Encoding.Default);
                 // Row 0 is the header itself, keyed "0", "1", and so on. Later rows are keyed by
                 // header names through it.
-                retRowList = ReadText(m_StreamReader, retRowList);
+                retRowList = ReadText(streamReader, retRowList);
                 rows.Add(retRowList);
-                while (!m_StreamReader.EndOfStream)
+                while (!streamReader.EndOfStream)
                 {
-                    Dictionary<string, string> rowData = ReadText(m_StreamReader, retRowList);
+                    Dictionary<string, string> rowData = ReadText(streamReader, retRowList);
                     // Rows whose first cell is empty or a single space come back empty and are
                     // dropped.
                     if (rowData.Count != 0)
@@ -91,10 +91,10 @@ namespace GameEngine.Loader
         /// 读取表格
         /// 小于等于0的第一个为空格 或""
         /// </summary>
-        private static Dictionary<string, string> ReadText(StreamReader m_StreamReader, Dictionary<string, string> retRowfirstList)
+        private static Dictionary<string, string> ReadText(StreamReader streamReader, Dictionary<string, string> retRowfirstList)
         {
             Dictionary<string, string> rowData = new Dictionary<string, string>();
-            string line = m_StreamReader.ReadLine();
+            string line = streamReader.ReadLine();
             // A data row with more cells than the header has no header key for the extra cell, so
             // the lookup throws KeyNotFoundException.
             string[] rowStrs = line.Split('\t');

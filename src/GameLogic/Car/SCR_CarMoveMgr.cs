@@ -62,10 +62,10 @@ namespace GameLogic.Car
             Instance = this;
             CSObjectPoolMgr.InitBattleScenePools();
             UnityEngine.Application.targetFrameRate = 60;
-            string strLog = GameEngine.SaveData.CSSaveData.readData("Guide");
+            string strGuide = GameEngine.SaveData.CSSaveData.readData("Guide");
             // The guide runs until the save key "Guide" holds "Finish", which the last guide step
             // writes.
-            bGuide = (strLog != "Finish");
+            bGuide = (strGuide != "Finish");
         }
 
         // Use this for initialization
@@ -191,11 +191,11 @@ namespace GameLogic.Car
             System.Collections.Generic.List<UnityEngine.Transform> pLstShowItem = SCR_RefreshSymbolMgr.Instance.lstItemShow;
             for (int i = 0; i < pLstShowItem.Count; i++)
             {
-                SCR_SymbolItem SymbolItem = pLstShowItem[i].GetComponentInChildren<SCR_SymbolItem>();
-                if (SymbolItem != null)
+                SCR_SymbolItem pSymbolItem = pLstShowItem[i].GetComponentInChildren<SCR_SymbolItem>();
+                if (pSymbolItem != null)
                 {
-                    float fDis = UnityEngine.Vector3.Distance(SymbolItem.transform.position, transform.position);
-                    if ((!bGuide) && (fDis < 0.7f) || bGuide && (UnityEngine.Vector3.Distance(SymbolItem.transform.position, transform.position) < 0.5f))
+                    float fDis = UnityEngine.Vector3.Distance(pSymbolItem.transform.position, transform.position);
+                    if ((!bGuide) && (fDis < 0.7f) || bGuide && (UnityEngine.Vector3.Distance(pSymbolItem.transform.position, transform.position) < 0.5f))
                     {
                         if (bGuide)
                         {
@@ -204,7 +204,7 @@ namespace GameLogic.Car
                             // lets it move again.
                             m_bCarMove = false;
                         }
-                        SCR_OperatorsSymbol.Instance.SetCurSymbol(SymbolItem.SymItem, pLstShowItem[i].gameObject);
+                        SCR_OperatorsSymbol.Instance.SetCurSymbol(pSymbolItem.SymItem, pLstShowItem[i].gameObject);
                         uNum--;
                         UnityEngine.Debug.Log("uNum" + uNum);
                         // The end is delayed by one second with Invoke, and Update stops reading

@@ -391,17 +391,17 @@ namespace GameLogic.Symbols
         /// </summary>
         void AccountScore()
         {
-            float uScore = (m_Symbolitem.uSymbolId == 1 ? 80 : 110);
+            float fScore = (m_Symbolitem.uSymbolId == 1 ? 80 : 110);
 
             //按键按住分数
-            float fTimeF = (m_Symbolitem.fLeaveTime) - m_fLeaveTime;
+            float fHeldTime = (m_Symbolitem.fLeaveTime) - m_fLeaveTime;
             if (m_Symbolitem.uSymbolId == 4)
             {
-                uScore = (int)(150f * fTimeF);
+                fScore = (int)(150f * fHeldTime);
             }
             else if(m_Symbolitem.uSymbolId == 5)
             {
-                uScore = (int)(190f * fTimeF);
+                fScore = (int)(190f * fHeldTime);
             }
             //计算时间的倍率(PERFECT-BONUS)
 
@@ -455,11 +455,11 @@ namespace GameLogic.Symbols
             {
                 // The 1.15 bonus applies only when m_bDoubleHit is set, and the result is
                 // truncated to int.
-                Score += (int)(uScore * fRatio * 1.15f);
+                Score += (int)(fScore * fRatio * 1.15f);
             }
             else
             {
-                Score += (int)(uScore * fRatio);
+                Score += (int)(fScore * fRatio);
             }
 
             //显示识别

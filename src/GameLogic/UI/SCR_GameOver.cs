@@ -125,25 +125,25 @@ namespace GameLogic.UI
 
             CSChapterCfg csData = CSChapterCfg.GetData(uChapter, uStage);
             String strUnLockLevel = csData.UnLockLevel;
-            float fRestScore = csData.Score;
+            float fTotalScore = csData.Score;
 
             //根据所得分数获取评级
             String strLevel = "1";
             // The grade comes from score / target: above 0.9 gives 5, above 0.8 gives 4, above 0.7
             // gives 3, above 0.6 gives 2, otherwise 1. For example 850 out of 1000 gives 4.
-            if (score / fRestScore > 0.9f)
+            if (score / fTotalScore > 0.9f)
             {
                 strLevel = "5";
             }
-            else if (score / fRestScore > 0.8f)
+            else if (score / fTotalScore > 0.8f)
             {
                 strLevel = "4";
             }
-            else if (score / fRestScore > 0.7f)
+            else if (score / fTotalScore > 0.7f)
             {
                 strLevel = "3";
             }
-            else if (score / fRestScore > 0.6f)
+            else if (score / fTotalScore > 0.6f)
             {
                 strLevel = "2";
             }
@@ -158,16 +158,16 @@ namespace GameLogic.UI
             Debug.LogError("Log1");
 
             String strScore = CSSaveData.readData("关卡" + uChapter + "_" + uStage + "分数");
-            String strdate = CSSaveData.readData("关卡" + uChapter + "_" + uStage + "等级");
+            String strSavedLevel = CSSaveData.readData("关卡" + uChapter + "_" + uStage + "等级");
 
-            Debug.LogError("Log2" + strScore + " \n" + strdate); 
+            Debug.LogError("Log2" + strScore + " \n" + strSavedLevel); 
 
             //如果比历史最高分高，保存最高分，保存历史评级
             if (strScore == string.Empty || int.Parse(strScore) < m_uScore)
             {
                 Debug.LogError("Log2.1");
                 //如果评级比历史评级高，保存历史评级
-                if (strdate == string.Empty || int.Parse(strdate) < int.Parse(strLevel))
+                if (strSavedLevel == string.Empty || int.Parse(strSavedLevel) < int.Parse(strLevel))
                 {
                     Debug.LogError("Log2.2");
                     m_bPlayEndMusic = true;
@@ -178,10 +178,10 @@ namespace GameLogic.UI
                         Debug.LogError("Log2.3");
 
                         String strTopChapter = CSSaveData.readData("最高章节");
-                        String strTopLevel = CSSaveData.readData("最高关卡");
+                        String strTopStage = CSSaveData.readData("最高关卡");
 
                         //如果当前关卡更高
-                        if (strTopChapter == string.Empty || int.Parse(strTopChapter) < uChapter || int.Parse(strTopChapter) == uChapter && int.Parse(strTopLevel) <= uStage)
+                        if (strTopChapter == string.Empty || int.Parse(strTopChapter) < uChapter || int.Parse(strTopChapter) == uChapter && int.Parse(strTopStage) <= uStage)
                         {
                             Debug.LogError("Log2.4");
                             //保存高级数据

@@ -99,11 +99,11 @@ namespace GameLogic.UI
                 // The previous stage is stage - 1 in the same chapter; stage 1 looks back to the
                 // previous chapter, at stage 1 for chapter 1 (chapter 0 has only stage 1) and at
                 // stage 4 otherwise.
-                int uNp = (_Stage == 1) ? ((_Chapter == 1) ? 1 : 4) : (_Stage - 1);
-                int uChp = (_Stage == 1) ? (_Chapter - 1) : _Chapter;
+                int uLastStage = (_Stage == 1) ? ((_Chapter == 1) ? 1 : 4) : (_Stage - 1);
+                int uLastChp = (_Stage == 1) ? (_Chapter - 1) : _Chapter;
 
-                String strUp = CSSaveData.readData("关卡" + uChp + "_" + uNp + "等级");
-                CSChapterCfg csData = CSChapterCfg.GetData(uChp, uNp);
+                String strLastLevel = CSSaveData.readData("关卡" + uLastChp + "_" + uLastStage + "等级");
+                CSChapterCfg csData = CSChapterCfg.GetData(uLastChp, uLastStage);
                 //第一章首关
                 if (_Chapter == 0 && _Stage == 1)
                 {
@@ -115,7 +115,7 @@ namespace GameLogic.UI
                 else
                 {
                     // 如果低于解锁等级
-                    if (strUp == string.Empty || int.Parse(strUp) < int.Parse(csData.UnLockLevel))
+                    if (strLastLevel == string.Empty || int.Parse(strLastLevel) < int.Parse(csData.UnLockLevel))
                     {
                         _goWarn.SetActive(true);//未解锁时候显示警告
                         _goWarn.transform.Find("EN_Label_Level").GetComponent<Text>().text = Global.IsChinese ? "在上一关获得 <color=#ff0000>" + m_arrLevel[int.Parse(csData.UnLockLevel)] + "</color> 才能解锁此关" : "Get <color=#ff0000>" + m_arrLevel[int.Parse(csData.UnLockLevel)] + "</color> on previous mission to Unlock";
@@ -139,9 +139,9 @@ namespace GameLogic.UI
                             CSChapterCfg csData2 = CSChapterCfg.GetData(_Chapter, _Stage);
 
                             Debug.LogError("Start1.2");
-                            String strUp2 = CSSaveData.readData("关卡" + _Chapter + "_" + _Stage + "等级");
+                            String strSavedLevel = CSSaveData.readData("关卡" + _Chapter + "_" + _Stage + "等级");
                             //如果低于解锁等级
-                            if (strUp2 == string.Empty || int.Parse(strUp2) < int.Parse(csData2.UnLockLevel))
+                            if (strSavedLevel == string.Empty || int.Parse(strSavedLevel) < int.Parse(csData2.UnLockLevel))
                             {
                                 _goWarn.SetActive(true);//未解锁时候显示警告
                                 _goWarn.transform.Find("EN_Label_Level").GetComponent<Text>().text =
@@ -176,11 +176,11 @@ namespace GameLogic.UI
             _goUnLock.SetActive(!StageLock);
 
             String strScore = CSSaveData.readData("关卡" + _Chapter + "_" + _Stage + "分数");
-            String strdate =  CSSaveData.readData("关卡" + _Chapter + "_" + _Stage + "等级");
+            String strSavedLevel =  CSSaveData.readData("关卡" + _Chapter + "_" + _Stage + "等级");
             // With no saved grade the key "0" is used to pick the grade image.
-            strdate = strdate == string.Empty ? "0" : strdate;
+            strSavedLevel = strSavedLevel == string.Empty ? "0" : strSavedLevel;
             _textScore.text = strScore == string.Empty ? "0" : strScore;
-            _Level.sprite = SCR_UISpriteAtls.Instance.dictLevelImage[strdate];
+            _Level.sprite = SCR_UISpriteAtls.Instance.dictLevelImage[strSavedLevel];
 
         }
 

@@ -236,7 +236,7 @@ namespace GameLogic.Scene.GameScene
         {
             if (m_bRefresh)
             {
-                List<SymbolItem> m_lstTempItem = new List<SymbolItem>();
+                List<SymbolItem> lstTempItem = new List<SymbolItem>();
                 //查看数据是否满足开启条件
                 for (int i = 0; i < m_lstItem.Count; i++)
                 {
@@ -267,18 +267,18 @@ namespace GameLogic.Scene.GameScene
                         }
                         goSymbol.GetComponentInChildren<SCR_SymbolItem>().SetSymbolInfo(m_lstItem[i], sName);
                         lstItemShow.Add(goSymbol.transform);
-                        m_lstTempItem.Add(m_lstItem[i]);
+                        lstTempItem.Add(m_lstItem[i]);
                     }
                 }
 
                 //删除创建出来的数据。
-                for (int i = 0; i < m_lstTempItem.Count; i++)
+                for (int i = 0; i < lstTempItem.Count; i++)
                 {
-                    m_lstItem.Remove(m_lstTempItem[i]);
+                    m_lstItem.Remove(lstTempItem[i]);
                     
                 }
 
-                m_lstTempItem.Clear();
+                lstTempItem.Clear();
             }
         }
 
