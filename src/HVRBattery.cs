@@ -23,7 +23,7 @@ public class HVRBattery : MonoBehaviour
     void BatteryLevel(int batteryLevel)
     {
         // Every child must be named level0, level1 and so on in order; a missing name throws.
-        for (int i = 0; i < gameObject.transform.childCount; ++i)
+        for (int i = 0; i < transform.childCount; ++i)
         {
             if (i == batteryLevel)
             {

@@ -38,7 +38,7 @@ public class SCR_ParticleStatistics : MonoBehaviour {
         int count = 0;
         for(int i = 0;i < m_EffectObjs.Count;i++)
         {
-            ParticleSystem effect = m_EffectObjs[i].transform.gameObject.GetComponent<ParticleSystem>();
+            ParticleSystem effect = m_EffectObjs[i].GetComponent<ParticleSystem>();
             if(effect)
             {
                 count++;
@@ -64,7 +64,7 @@ public class SCR_ParticleStatistics : MonoBehaviour {
         int count = 0;
         for (int i = 0; i < m_EffectObjs.Count; i++)
         {
-            ParticleSystem effect = m_EffectObjs[i].transform.gameObject.GetComponent<ParticleSystem>();
+            ParticleSystem effect = m_EffectObjs[i].GetComponent<ParticleSystem>();
             if (effect)
             {
                 count += effect.particleCount;

@@ -9,7 +9,7 @@ public class SetCamera : MonoBehaviour
             for (int i = 0; i < 3; i++)
             {
                 GameObject go = this.transform.GetChild(i).gameObject;
-                go.transform.rotation = parentTransform.transform.rotation;
+                go.transform.rotation = parentTransform.rotation;
             }
     }
 }

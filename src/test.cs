@@ -160,7 +160,7 @@ public class test : MonoBehaviour
         xeOneElement[0] = xmldoc.CreateElement("sDataType");
         xeOneElement[0].SetAttribute("sDataType", m_sDataType);
         xeOneElement[1] = xmldoc.CreateElement("sMsg");
-        xeOneElement[1].SetAttribute("sMsg", m_sMsg.ToString());
+        xeOneElement[1].SetAttribute("sMsg", m_sMsg);
 
         for (int uTemp = 0; uTemp < 2; ++uTemp)
         {
@@ -186,7 +186,7 @@ public class test : MonoBehaviour
         xmldoc.AppendChild(nodeMsg);
         xmldoc.Save(_FileLocation + "/" + ms_sSaveFileName);
     }
-    static private string _FileLocation = (Application.persistentDataPath);
+    static private string _FileLocation = Application.persistentDataPath;
     private static string ms_sLogicalDataFileName = "SOLROVAN_Music_1002.xml";//逻辑数据文件名
     private static string ms_sOtherDataFileName = "SOLROVAN_Music_1002.xml";//配置数据文件名
     private static string ms_sSaveFileName;//数据保存文件名

@@ -16,7 +16,6 @@ namespace GameEngine.Loader
         public static List<Dictionary<string, string>> LoadTxtData(string url)
         {
             Dictionary<string, string> retRowList = new Dictionary<string, string>();
-            List<List<string>> retData = new List<List<string>>();
 
 
             if (m_dictTextData.ContainsKey(url))
@@ -52,14 +51,9 @@ namespace GameEngine.Loader
             else
             {
                 TextAsset versionsTxtData = (TextAsset)Resources.Load("etc/VersionsType", typeof(TextAsset));
-                string name;
-                {
-                    TextAsset data = (TextAsset)Resources.Load("Cfg/Tgt/" + url, typeof(TextAsset));
-                    name = data.text;
-                }
-                
+                TextAsset data = (TextAsset)Resources.Load("Cfg/Tgt/" + url, typeof(TextAsset));
 
-                List<Dictionary<string, string>> rows = GetResStringDiy(name);
+                List<Dictionary<string, string>> rows = GetResStringDiy(data.text);
                 m_dictTextData[url] = rows;
                 return rows;
             }
@@ -98,7 +92,6 @@ namespace GameEngine.Loader
             // A data row with more cells than the header has no header key for the extra cell, so
             // the lookup throws KeyNotFoundException.
             string[] rowStrs = line.Split('\t');
-            List<string> inss = new List<string>();
             for (int colCount = 0; colCount < rowStrs.Length; colCount++)
             {
                 //第一行有空格
@@ -106,7 +99,6 @@ namespace GameEngine.Loader
                 {
                     break;
                 }
-                inss.Add(rowStrs[colCount]);
                 if (retRowfirstList.Count != 0)
                 {
                     rowData[retRowfirstList[colCount.ToString()]] = rowStrs[colCount];
@@ -123,12 +115,12 @@ namespace GameEngine.Loader
         /// <summary>
         /// 解析字符串
         /// </summary>
-        public static List<Dictionary<string, string>> GetResStringDiy(string name)
+        public static List<Dictionary<string, string>> GetResStringDiy(string sText)
         {
             List<Dictionary<string, string>> rows = new List<Dictionary<string, string>>();
             // Splits only on "\r\n", so text with bare "\n" line ends becomes a single row. Blank
             // lines are dropped.
-            string[] instanceRows = name.Split(new string[] { "\r\n" }, System.StringSplitOptions.RemoveEmptyEntries);
+            string[] instanceRows = sText.Split(new string[] { "\r\n" }, System.StringSplitOptions.RemoveEmptyEntries);
             for (int rowCount = 0; rowCount < instanceRows.Length; rowCount++)
             {
                 Dictionary<string, string> rowData = new Dictionary<string, string>();
@@ -142,7 +134,7 @@ namespace GameEngine.Loader
                     // Keys come from the header row, so row 0 maps each name to itself. A row
                     // longer than the header throws IndexOutOfRangeException, and a repeated
                     // header name keeps the later column.
-                    rowData[instanceRows[0].Split('\t')[columnCount].ToString()] = instanceRows[rowCount].Split('\t')[columnCount].ToString();
+                    rowData[instanceRows[0].Split('\t')[columnCount]] = instanceRows[rowCount].Split('\t')[columnCount];
                 }
                 if (rowData.Count != 0)
                 {

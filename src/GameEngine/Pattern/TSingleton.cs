@@ -12,11 +12,11 @@ namespace GameEngine.Pattern
         {
             get
             {
-                if (TSingleton<T>.ms_Inst == null)
+                if (ms_Inst == null)
                 {
-                    TSingleton<T>.ms_Inst = new T();
+                    ms_Inst = new T();
                 }
-                return TSingleton<T>.ms_Inst;
+                return ms_Inst;
             }
         }
     }

@@ -244,7 +244,7 @@ namespace GameEngine.SaveData
                 xelKeyMsg[0] = xmldoc.CreateElement("sDataType");
                 xelKeyMsg[0].SetAttribute("sDataType", m_sDataType);
                 xelKeyMsg[1] = xmldoc.CreateElement("sMsg");
-                xelKeyMsg[1].SetAttribute("sMsg", m_sMsg.ToString());
+                xelKeyMsg[1].SetAttribute("sMsg", m_sMsg);
 
                 for (int i = 0; i < 2; i++)
                 {

@@ -52,11 +52,10 @@ namespace GameLogic.Car
             // instance.
             if (SCR_NetWork.Instance == null)
             {
-                UnityEngine.GameObject goNetWork = null;
                 UnityEngine.Object pfbNetWork = UnityEngine.Resources.Load(ResourcePathConstant.Instance.DictResPath["网络"]);
                 if (pfbNetWork != null)
                 {
-                    goNetWork = UnityEngine.Object.Instantiate(pfbNetWork) as UnityEngine.GameObject;
+                    UnityEngine.Object.Instantiate(pfbNetWork);
                 }
             }
             Instance = this;
@@ -195,7 +194,7 @@ namespace GameLogic.Car
                 if (pSymbolItem != null)
                 {
                     float fDis = UnityEngine.Vector3.Distance(pSymbolItem.transform.position, transform.position);
-                    if ((!bGuide) && (fDis < 0.7f) || bGuide && (UnityEngine.Vector3.Distance(pSymbolItem.transform.position, transform.position) < 0.5f))
+                    if ((!bGuide) && (fDis < 0.7f) || bGuide && (fDis < 0.5f))
                     {
                         if (bGuide)
                         {

@@ -87,8 +87,7 @@ namespace GameLogic.Symbols
             // Records the touch start point once per symbol, used as the swipe origin.
             if (HVRController.m_Controller.IsTouchpadTouching() && isTouchMove)
             {
-                Vector2 TouchVector;
-                TouchVector = new Vector2();
+                Vector2 TouchVector = new Vector2();
                 if (HVRController.m_Controller.GetTouchpadTouchPos(ref TouchVector) == 0)
                 {
                     touchDownPosition = TouchVector;
@@ -102,8 +101,7 @@ namespace GameLogic.Symbols
                 delayTime -= Time.deltaTime;
                 if (delayTime < 0)
                 {
-                    Vector2 TouchVector;
-                    TouchVector = new Vector2();
+                    Vector2 TouchVector = new Vector2();
                     if (HVRController.m_Controller.GetTouchpadTouchPos(ref TouchVector) == 0)
                     {
                         newFramePosition = TouchVector;
@@ -137,8 +135,7 @@ namespace GameLogic.Symbols
                 fCheckHoldtime -= Time.deltaTime;
                 if (fCheckHoldtime <= 0)
                 {
-                    Vector2 TouchVector;
-                    TouchVector = new Vector2();
+                    Vector2 TouchVector = new Vector2();
                     if (HVRController.m_Controller.GetTouchpadTouchPos(ref TouchVector) == 0)
                     {
                         newFramePosition = TouchVector;
@@ -292,8 +289,7 @@ namespace GameLogic.Symbols
                 m_uComboNum++;
             }
             GameObject goTipItem = SCR_ResourcesMgr.Instance.CreateGameObject(sName, Vector3.zero, Quaternion.identity);
-            Transform transParent = m_transTip;
-            goTipItem.transform.parent = transParent;
+            goTipItem.transform.parent = m_transTip;
             goTipItem.transform.localPosition = Vector3.zero;
             goTipItem.transform.localEulerAngles = Vector3.zero;
 
@@ -326,8 +322,7 @@ namespace GameLogic.Symbols
         void ShowCombo()
         {
             GameObject goTipItem = SCR_ResourcesMgr.Instance.CreateGameObject("COMBO", Vector3.up * 2.1f, Quaternion.identity);
-            Transform transParent = m_transTip;
-            goTipItem.transform.parent = transParent;
+            goTipItem.transform.parent = m_transTip;
             goTipItem.transform.localPosition = Vector3.up * -2.1f;
             goTipItem.transform.localEulerAngles = Vector3.zero;
 
@@ -348,11 +343,11 @@ namespace GameLogic.Symbols
             if (b3Num)
             {
                 
-                trans3Num.transform.localPosition = Vector3.right * -0.87f + Vector3.up * 0.53f;
+                trans3Num.localPosition = Vector3.right * -0.87f + Vector3.up * 0.53f;
                 
-                trans2Num.transform.localPosition = Vector3.right * 0.03f + Vector3.up * 0.53f;
+                trans2Num.localPosition = Vector3.right * 0.03f + Vector3.up * 0.53f;
                 
-                trans1Num.transform.localPosition = Vector3.right * 0.93f + Vector3.up * 0.53f;
+                trans1Num.localPosition = Vector3.right * 0.93f + Vector3.up * 0.53f;
                 int num = (m_uComboNum / 100);
                 for (int i = 0; i < trans3Num.childCount; i++)
                 {
@@ -364,8 +359,8 @@ namespace GameLogic.Symbols
 
                 if (!b3Num)
                 {
-                    trans2Num.transform.localPosition = Vector3.right * -0.59f + Vector3.up * 0.53f;
-                    trans1Num.transform.localPosition = Vector3.right * 0.59f + Vector3.up * 0.53f;
+                    trans2Num.localPosition = Vector3.right * -0.59f + Vector3.up * 0.53f;
+                    trans1Num.localPosition = Vector3.right * 0.59f + Vector3.up * 0.53f;
                 }
                 int num = m_uComboNum / 10 % 10;
                 for (int i = 0; i < trans2Num.childCount; i++)
@@ -375,7 +370,7 @@ namespace GameLogic.Symbols
             }
             if (!b3Num && !b2Num)
             {
-                trans1Num.transform.localPosition = Vector3.right * 0.03f + Vector3.up * 0.53f;
+                trans1Num.localPosition = Vector3.right * 0.03f + Vector3.up * 0.53f;
             }
             int num1 = m_uComboNum % 10;
             for (int i = 0; i < trans1Num.childCount; i++)
@@ -394,7 +389,7 @@ namespace GameLogic.Symbols
             float fScore = (m_Symbolitem.uSymbolId == 1 ? 80 : 110);
 
             //按键按住分数
-            float fHeldTime = (m_Symbolitem.fLeaveTime) - m_fLeaveTime;
+            float fHeldTime = m_Symbolitem.fLeaveTime - m_fLeaveTime;
             if (m_Symbolitem.uSymbolId == 4)
             {
                 fScore = (int)(150f * fHeldTime);

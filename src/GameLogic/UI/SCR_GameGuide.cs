@@ -23,9 +23,9 @@ namespace GameLogic.UI
             CSGameApp.Instance.GameState.GameStage = 0;
             // Room for only six hints; more than six children would overflow this array.
             m_arrGuideImg = new GameObject[6];
-            for (int i = 0; i < transform.transform.childCount; i++)
+            for (int i = 0; i < transform.childCount; i++)
             {
-                m_arrGuideImg[i] = transform.transform.GetChild(i).gameObject;
+                m_arrGuideImg[i] = transform.GetChild(i).gameObject;
                 m_arrGuideImg[i].SetActive(m_uGuideIndex == i);
             }
         }

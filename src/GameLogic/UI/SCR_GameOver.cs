@@ -295,7 +295,7 @@ namespace GameLogic.UI
         void ShowFinishMusic()
         {
             Debug.LogError("ShowFinishMusic");
-            GameObject go = SCR_ResourcesMgr.Instance.CreateGameObject("结束音效", Vector3.zero, Quaternion.identity);
+            SCR_ResourcesMgr.Instance.CreateGameObject("结束音效", Vector3.zero, Quaternion.identity);
             m_bFinish = true;
         }
 

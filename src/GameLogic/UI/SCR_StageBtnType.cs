@@ -50,7 +50,7 @@ namespace GameLogic.UI
                 if (Global.IsChinese)
                 {
                     _text_En_Name_UnLock.text = "第" + _Stage + "关";
-                    _text_En_Name_Lock.text = "第" + _Stage + "关"; ;
+                    _text_En_Name_Lock.text = "第" + _Stage + "关";
                 }
                 else
                 {

@@ -38,19 +38,18 @@ namespace GameLogic.UI
 
             if (SCR_NetWork.Instance == null)
             {
-                GameObject obj = null;
-                Object _obj = Resources.Load(ResourcePathConstant.Instance.DictResPath["网络"]);
-                if (_obj != null)
+                Object pfbNetWork = Resources.Load(ResourcePathConstant.Instance.DictResPath["网络"]);
+                if (pfbNetWork != null)
                 {
-                    obj = Instantiate(_obj) as GameObject;
+                    Instantiate(pfbNetWork);
                 }
             }
 
             string strMaxChp = CSSaveData.readData("最高章节");
             string strMaxStage = CSSaveData.readData("最高关卡");
 
-            m_uMaxChp = strMaxChp != string.Empty ? (strMaxChp == "5" ? 4 : m_uMaxChp = int.Parse(strMaxChp)) : 0;
-            m_uMaxStage = strMaxStage != string.Empty ? m_uMaxStage = int.Parse(strMaxStage) : 1;
+            m_uMaxChp = strMaxChp != string.Empty ? (strMaxChp == "5" ? 4 : int.Parse(strMaxChp)) : 0;
+            m_uMaxStage = strMaxStage != string.Empty ? int.Parse(strMaxStage) : 1;
             m_uCurChp = m_uMaxChp;
 
             ChangeBtnState();
@@ -64,9 +63,7 @@ namespace GameLogic.UI
         private void ShowStage()
         {
             string strMaxStageNum = CSSaveData.readData("最高关卡");
-            int nStageNum = 1;
-
-            nStageNum = strMaxStageNum != string.Empty ? int.Parse(strMaxStageNum) : 1;
+            int nStageNum = strMaxStageNum != string.Empty ? int.Parse(strMaxStageNum) : 1;
 
             _transCamera.eulerAngles = Vector3.up * m_arrAngle[nStageNum];
         }
@@ -97,14 +94,14 @@ namespace GameLogic.UI
                 case EBtnType.eBt_Last:
                     _arrEffectClick[0].SetActive(true);
                     SCR_CameraMove.Instance.ChangeShowChp(m_uCurChp, false);
-                    m_uCurChp = Mathf.Max(0, m_uCurChp -= 1);
+                    m_uCurChp = Mathf.Max(0, m_uCurChp - 1);
 
                     ChangeBtnState();
                     break;
                 case EBtnType.eBt_Next:
                     _arrEffectClick[1].SetActive(true);
                     SCR_CameraMove.Instance.ChangeShowChp(m_uCurChp, true);
-                    m_uCurChp = Mathf.Min(m_uMaxChp, m_uCurChp += 1);
+                    m_uCurChp = Mathf.Min(m_uMaxChp, m_uCurChp + 1);
 
                     ChangeBtnState();
                     break;

@@ -12,22 +12,17 @@ namespace GameLogic.Engine.DateTimes
         /// </summary>
         public static System.DateTime ConvertIntDateTime(int uTime)
         {
-            System.DateTime time = System.DateTime.MinValue;
             // uTime is read as UTC seconds and the result is local time, with the offset in force
             // at that moment.
-            time = System.DateTime.UnixEpoch.AddSeconds(uTime).ToLocalTime();
-            return time;
+            return System.DateTime.UnixEpoch.AddSeconds(uTime).ToLocalTime();
         }
         /// <summary>
         /// 将客户端的DateTime转为int值
         /// </summary>
         public static double ConvertDateTimeInt(System.DateTime dateTime)
         {
-            double intResult = 0;
-            System.DateTime startTime = System.DateTime.UnixEpoch;
             // Fractional seconds, with dateTime taken as local time unless its Kind is Utc.
-            intResult = (dateTime.ToUniversalTime() - startTime).TotalSeconds;
-            return intResult;
+            return (dateTime.ToUniversalTime() - System.DateTime.UnixEpoch).TotalSeconds;
         }
     }
 }

@@ -108,8 +108,7 @@ namespace GameLogic.Scene.GameScene
                         {
                             vecPos1 = m_road.GetRoadPos(fDisTime,fOldFade);
                         }
-                        SymbolItem itemSymbol;
-                        itemSymbol = new SymbolItem();
+                        SymbolItem itemSymbol = new SymbolItem();
                         itemSymbol.uId = item.StageId;
                         itemSymbol.uSymbolId = item.Type;
                         // Lifted 0.1 so the symbol sits above the road surface.
@@ -246,7 +245,7 @@ namespace GameLogic.Scene.GameScene
                         string sName = m_lstItem[i].uSymbolId + "符号模型";
                         GameObject goSymbol = CSObjectPoolMgr.GetGameObject(sName, false);
 
-                        goSymbol.transform.position = (m_lstItem[i].vecPos);
+                        goSymbol.transform.position = m_lstItem[i].vecPos;
                         goSymbol.transform.forward = m_lstItem[i].vecDir;
 
                         // Hold symbols (4 and 5): Start and End are detached before scaling so
