@@ -16,7 +16,7 @@ using GameLogic.Engine.DateTimes;
 using Xunit;
 
 /// <summary>
-/// Jobs 12-15: save data, config tables, timed callbacks and the small engine utilities.
+/// Save data, config tables, timed callbacks and the small engine utilities.
 /// </summary>
 public class CoreTests : EngineTest
 {

@@ -116,7 +116,7 @@ sealed class StagePlayer
 }
 
 /// <summary>
-/// Jobs 5 to 8 and 10 in the stage scene "Demo2Scene": a run, results, tutorial, pause, leaving.
+/// The stage scene "Demo2Scene": a run, results, tutorial, pause, leaving.
 /// </summary>
 public class GameTests : EngineTest
 {

@@ -7,7 +7,7 @@ using GameLogic.UI;
 using HVRSampleUtil;
 using Xunit;
 
-// Jobs 16-18: shape tools, view helpers, effect and scene helpers.
+// Shape tools, view helpers, effect and scene helpers.
 public class HelperTests : EngineTest
 {
     class Raycaster : HVRRaycasterBase

@@ -14,7 +14,7 @@ using GameServerStandIn;
 using Xunit;
 
 /// <summary>
-/// Jobs 1, 6 (upload) and 9: licence check, leaderboard and score upload against the server stand-in.
+/// The licence check, leaderboard and score upload against the server stand-in.
 /// </summary>
 public class NetworkTests : EngineTest, IDisposable
 {
